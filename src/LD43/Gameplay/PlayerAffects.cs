@@ -21,7 +21,7 @@ namespace MideLix.LD43.Gameplay
 
 			// Sponsorship effects are applied once, when the countdown ends, so equipment changes
 			// after that have no effect here.
-			while(GameManager.Instance.gameState == GameState.Starting)
+			while(GameManager.Instance.gameState < GameState.Running)
 			{
 				yield return null;
 			}

@@ -54,7 +54,7 @@ namespace MideLix.LD43.UI{
             // plays.
             Time.timeScale = 0;
             GlobalManager.Instance.PlayClickSound();
-            GlobalManager.Instance.ChangeScene(Trigger.MAIN_GAME);
+            GlobalManager.Instance.ChangeScene(Trigger.MAIN_GAME, 10);
         }
 
         public void OpenDialog(GameObject dialog){
