@@ -80,6 +80,7 @@ namespace UnityEngine
 	public class AnimationCurve
 	{
 		public Keyframe[] keys;
+		public AnimationCurve() : this(new Keyframe[0]) { }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 		/// <summary>Straight between the keys, held flat beyond the first and last.</summary>
 		public float Evaluate(float time)
@@ -98,7 +99,7 @@ namespace UnityEngine
 		public static void Log(object message) { Console.WriteLine("log: " + message); }
 		public static void LogError(object message)
 		{
-			Console.WriteLine("error: " + (message is Exception e ? e.GetType().Name + ": " + e.Message : message));
+			Console.WriteLine("error: " + (message is Exception e ? e.GetType().Name + ": " + e.Message.Replace("\n", " ") : message));
 		}
 	}
 

@@ -120,16 +120,24 @@ namespace UnityEngine.EventSystems
 			return true;
 		}
 
-		/// <summary>Host: the pointer leaves what it was over and enters target.</summary>
+		/// <summary>Host: the pointer leaves what it was over and enters target; both go up to the parents they do not share.</summary>
 		public static bool Hover(GameObject target)
 		{
 			if (current == null) return false;
 			Rewired.ReInput.UseController(Rewired.ControllerType.Mouse);
 			var data = new PointerEventData(current);
-			if (hovered != target) Send<IPointerExitHandler>(hovered, h => h.OnPointerExit(data));
+			List<GameObject> left = Chain(hovered), entered = Chain(target);
+			foreach (GameObject go in left.Except(entered)) Send<IPointerExitHandler>(go, h => h.OnPointerExit(data));
 			hovered = target;
-			Send<IPointerEnterHandler>(target, h => h.OnPointerEnter(data));
+			foreach (GameObject go in entered.Except(left)) Send<IPointerEnterHandler>(go, h => h.OnPointerEnter(data));
 			return true;
+		}
+
+		static List<GameObject> Chain(GameObject go)
+		{
+			var chain = new List<GameObject>();
+			for (Transform t = go ? go.transform : null; t != null; t = t.parent) chain.Add(t.gameObject);
+			return chain;
 		}
 
 		/// <summary>Host: up, down, left or right from the selection, along its navigation.</summary>
