@@ -38,6 +38,8 @@ namespace Tests
 			EngineHost.LoadScene(0);
 		}
 
+		public string Output { get { return output.ToString(); } }
+
 		public string Do(params string[] commands)
 		{
 			int start = output.GetStringBuilder().Length;

@@ -198,7 +198,6 @@ namespace UnityEngine.Networking
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		string url;
 		public DownloadHandler downloadHandler { get; } = new DownloadHandler();
-		public string error { get; private set; }
 
 		public static UnityWebRequest Get(string uri) { return new UnityWebRequest { url = uri }; }
 
@@ -210,7 +209,7 @@ namespace UnityEngine.Networking
 			}
 			catch (Exception e)
 			{
-				error = e.GetBaseException().Message;
+				Console.WriteLine("request failed: " + e.GetBaseException().Message);
 			}
 			return new UnityWebRequestAsyncOperation { isDone = true };
 		}

@@ -27,12 +27,10 @@ namespace UnityEngine
 		public static void Destroy(Object o) { EngineHost.Destroy(o); }
 		public static void DontDestroyOnLoad(Object o) { (o as GameObject ?? (o as Component)?.gameObject).keep = true; }
 
-		public static T Instantiate<T>(T original) where T : Object { return EngineHost.Instantiate(original, null); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return EngineHost.Instantiate(original, parent); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
-			T clone = EngineHost.Instantiate(original, null, position);
-			return clone;
+			return EngineHost.Instantiate(original, null, position);
 		}
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -50,7 +48,6 @@ namespace UnityEngine
 		public int layer;
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] componentTypes)
 		{
 			this.name = name;
@@ -119,7 +116,6 @@ namespace UnityEngine
 		internal override void SetName(string value) { go.name = value; }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 	}
@@ -157,8 +153,7 @@ namespace UnityEngine
 		public Vector3 localPosition;
 		public Vector3 localScale = Vector3.one;
 
-		public Transform parent { get { return parentTransform; } set { SetParent(value); } }
-		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
+		public Transform parent { get { return parentTransform; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 
