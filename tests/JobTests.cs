@@ -158,16 +158,15 @@ namespace Tests
 			Assert.Matches(@"\n  Hat Hut at", game.Do("wait 0.1", "show"));
 
 			var debuff = Get<PlayerDebuff>();
+			var body = debuff.GetComponent<Rigidbody2D>();
 			bool pushed = false;
 			for (int i = 0; i < 300 && !pushed; i++)
 			{
 				EngineHost.Frame();
-				pushed = debuff.isPossessed && player().velocity.x != 0;
+				pushed = debuff.isPossessed && body.velocity.x != 0;
 			}
 			Assert.True(pushed);
 			Assert.Contains("Night Owl Billboard", game.Do("wait 3", "show"));
-
-			static Rigidbody2D player() => Get<PlayerDebuff>().GetComponent<Rigidbody2D>();
 		}
 
 		[Fact]

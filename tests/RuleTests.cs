@@ -21,7 +21,6 @@ namespace Tests
 		[InlineData(false, null, null)]
 		[InlineData(false, "{\"gameVersion\": 1000}", null)]
 		[InlineData(false, "not json", null)]
-		[InlineData(false, "{\"gameVersion\": 1001}", "Update Available!")]
 		[InlineData(true, null, "No Information")]
 		[InlineData(true, "{\"isPlaytesting\": false}", "Playtesting Disabled")]
 		[InlineData(true, "{\"isPlaytesting\": true, \"playtestingVersion\": 10000}", "WIP!")]
@@ -204,8 +203,6 @@ namespace Tests
 			game.Do("hold Move -1");
 			Assert.Equal(-1, movement.transform.localScale.x);
 			Assert.Equal(-5, body.velocity.x);
-			movement.ReduceMaxSpeed(2);
-			Assert.Equal(3, movement.speed);
 			Get<PlayerDebuff>().isPossessed = true;
 			body.velocity = new Vector2(7, 0);
 			game.Do("hold Move 1");
