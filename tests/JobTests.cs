@@ -166,7 +166,9 @@ namespace Tests
 				pushed = debuff.isPossessed && body.velocity.x != 0;
 			}
 			Assert.True(pushed);
-			Assert.Contains("Night Owl Billboard", game.Do("wait 3", "show"));
+			string later = game.Do("wait 3", "show");
+			Assert.Contains("Night Owl Billboard", later);
+			Assert.True(Regex.Matches(later, @"Plain Billboard \[").Count <= 1);
 		}
 
 		[Fact]

@@ -140,6 +140,7 @@ namespace Tests
 				Assert.InRange(gap, 2.5f, 4.5f);
 			}
 			Assert.True(parts[1].position.x > -3);
+			Assert.Contains(parts.SelectMany(p => p.Cast<Transform>()), t => t.name.EndsWith("(Clone)"));
 		}
 
 		[Fact]
