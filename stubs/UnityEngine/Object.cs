@@ -53,8 +53,6 @@ namespace UnityEngine
 			this.name = name;
 			EngineHost.gameObjects.Add(this);
 			transform = (Transform)EngineHost.Attach(this, componentTypes.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform());
-			foreach (Type t in componentTypes.Where(t => !typeof(Transform).IsAssignableFrom(t)))
-				AddComponent(t);
 		}
 
 		public bool activeSelf { get { return active; } }
