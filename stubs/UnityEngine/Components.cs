@@ -166,12 +166,13 @@ namespace UnityEngine
 					}
 				}
 			}
+			var moving = new HashSet<BoxCollider2D>(boxes.Where(Moves));
 			var now = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 			for (int i = 0; i < boxes.Count; i++)
 				for (int j = i + 1; j < boxes.Count; j++)
 				{
 					BoxCollider2D a = boxes[i], b = boxes[j];
-					if ((a.isTrigger || b.isTrigger) && (Moves(a) || Moves(b)) && a.gameObject != b.gameObject && a.Overlaps(b))
+					if ((a.isTrigger || b.isTrigger) && (moving.Contains(a) || moving.Contains(b)) && a.gameObject != b.gameObject && a.Overlaps(b))
 						now.Add((a, b));
 				}
 			foreach (var (a, b) in now.Where(p => !touching.Contains(p)).ToList())
