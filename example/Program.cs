@@ -90,7 +90,7 @@ namespace Example
 					var text = new StringBuilder();
 					foreach (GameObject root in EngineHost.Roots.Where(r => r.activeSelf)) Show(root, 0, text);
 					GameObject selected = EventSystem.current?.currentSelectedGameObject;
-					text.Append("selected: " + (selected ? selected.name : "nothing"));
+					text.Append("selected: " + (selected ? selected.name : "nothing") + ", system cursor " + (Cursor.visible ? "shown" : "hidden"));
 					Console.WriteLine(text);
 					return null;
 				default:
@@ -122,7 +122,8 @@ namespace Example
 			Sprite sprite = go.GetComponent<Image>()?.sprite ?? go.GetComponent<SpriteRenderer>()?.sprite;
 			if (sprite) text.Append(" [" + sprite.name + "]");
 			if (go.GetComponent<CanvasGroup>() is CanvasGroup group) text.Append(" alpha=" + group.alpha.ToString(CultureInfo.InvariantCulture));
-			if (!(go.transform is RectTransform)) text.Append(" at " + go.transform.position);
+			Vector3 at = go.transform.position;
+			if (!(go.transform is RectTransform) || at.x != 0 || at.y != 0 || at.z != 0) text.Append(" at " + at);
 			if (go.GetComponent<Animator>() is Animator animator && animator.State != "") text.Append(" <" + animator.State + ">");
 			foreach (Behaviour off in go.GetComponents<Behaviour>().Where(b => !b.enabled))
 				text.Append(" (" + off.GetType().Name + " off)");
