@@ -221,7 +221,9 @@ namespace Tests
 			var player = Get<PlayerController>();
 			Object.Instantiate(Template("Live Wire"), player.transform.position, Quaternion.identity);
 			var fan = Object.Instantiate(Template("Angry Fan"), player.transform.position + new Vector3(3, -0.2f, 0), Quaternion.identity);
+			Object.Instantiate(Template("Puddle"), fan.transform.position, Quaternion.identity);
 			game.Do("wait 0.2");
+			Assert.Equal(5, player.GetComponent<PlayerMovement>().speed);
 			Assert.False(player.GetComponent<Animator>().GetBool("IsElectrocuted"));
 			Assert.Equal(RigidbodyType2D.Kinematic, fan.GetComponent<Rigidbody2D>().bodyType);
 			Assert.Equal(0, fan.GetComponent<Rigidbody2D>().velocity.x);

@@ -109,6 +109,12 @@ namespace Tests
 			Assert.Equal(9, movement.jumpingForce);
 			Assert.Equal(5, movement.speed);
 			Assert.False(debuff.isStunned);
+
+			debuff.ApplySlowEffect(2, 0.5f);
+			debuff.ApplyStunEffect(1, false);
+			game.Do("wait 0.6");
+			Assert.Equal(0, movement.speed);
+			Assert.Equal(0, movement.jumpingForce);
 		}
 
 		[Fact]

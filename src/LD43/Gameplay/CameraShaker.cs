@@ -23,8 +23,8 @@ namespace MideLix.LD43.Gameplay
 		{
 			float timeElapsed = 0f;
 
-			// Unscaled time lets the shake end while the game is paused. Offsets build up each
-			// frame, and the position is then snapped back.
+			// Unscaled time lets the shake end while the game is paused. Each frame's offset is
+			// taken from the rest position, and the position is then snapped back.
 			while (timeElapsed < duration)
 			{
 				Vector2 offset;
@@ -33,7 +33,7 @@ namespace MideLix.LD43.Gameplay
 				offset.x = Random.Range(-1f, 1f) * magnitude;
 				offset.y = Random.Range(-1f, 1f) * magnitude;
 
-				transform.position += (Vector3)offset;
+				transform.position = defaultPosition + (Vector3)offset;
 
 				timeElapsed += Time.unscaledDeltaTime;
 

@@ -62,8 +62,8 @@ namespace MideLix.LD43.Gameplay
 				// Generate random velocity based on direction of player
 				float randomVelX = transform.localScale.x * Random.Range(possessionAffect.minVel, possessionAffect.maxVel);
 				// The int overload of Random.Range excludes its upper bound, so this factor is
-				// only -1 or 0, never upward.
-				float randomVelY = Random.Range(-1, 1) * Random.Range(possessionAffect.minVel, possessionAffect.maxVel);
+				// -1, 0 or 1.
+				float randomVelY = Random.Range(-1, 2) * Random.Range(possessionAffect.minVel, possessionAffect.maxVel);
 
 				yield return new WaitForSeconds(randomTime);
 				StartCoroutine(playerDebuffs.Possess(possessionAffect.stunTime, randomVelX, randomVelY));

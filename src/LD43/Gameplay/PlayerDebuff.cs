@@ -79,9 +79,12 @@ namespace MideLix.LD43.Gameplay
 			yield return waitSeconds;
 
 			// Recover normal speed
-			movement.speed = movement.speedMax;
-			// Recovery also restores the jump force, even though the slow did not change it.
-			movement.jumpingForce = movement.jumpingMax;
+			if (!isStunned)
+			{
+				movement.speed = movement.speedMax;
+				// Recovery also restores the jump force, even though the slow did not change it.
+				movement.jumpingForce = movement.jumpingMax;
+			}
 			isSlowed = false;
 		}
 

@@ -57,8 +57,11 @@ namespace MideLix.LD43.Obstacles
             {
                 audioSource.Play();
             }
-            // Any collider entering this trigger plays the sound and slows the player.
-            player.GetComponent<Gameplay.PlayerDebuff>().ApplySlowEffect(speedSlowDivideBy, slowTime);
+            // Any collider entering this trigger plays the sound, while only the player is slowed.
+            if (collision.gameObject == player)
+            {
+                player.GetComponent<Gameplay.PlayerDebuff>().ApplySlowEffect(speedSlowDivideBy, slowTime);
+            }
         }
     }
 }
