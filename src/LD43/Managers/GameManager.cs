@@ -93,7 +93,7 @@ namespace MideLix.LD43.Managers
 		void Start()
 		{
 			// Fade out
-			SingletonBehaviour<GlobalManager>.Instance.ProcessFade(true, 10);
+			GlobalManager.Instance.ProcessFade(true, 10);
 
 			// The listener is added in Start, so it only fires if the countdown has not already
 			// completed by then.

@@ -17,7 +17,7 @@ namespace MideLix.LD43.Managers
 	    /// Total reads 0 during the countdown. Each score type converts its raw count into points
 	    /// through GetValue.
 	    /// </summary>
-	    public int Total => SingletonBehaviour<GameManager>.Instance.gameState == GameState.Starting
+	    public int Total => GameManager.Instance.gameState == GameState.Starting
 			    ? 0
 			    : (from pair in _values select pair.Key.GetValue(pair.Value)).Sum();
 
