@@ -148,9 +148,9 @@ public class StartingScene : MonoBehaviour
     {
         GlobalManager.Instance.PlayClickSound();
 
-        // Scene 1 is loaded with the fade canvas at sort order 10, matching the order GameManager
-        // uses for its fade-in.
-        GlobalManager.Instance.ChangeScene(1, 10);
+        // The main menu is loaded with the fade canvas at sort order 10, matching the order
+        // GameManager uses for its fade-in.
+        GlobalManager.Instance.ChangeScene(Trigger.MAIN_MENU, 10);
     }
 
 }

@@ -118,13 +118,13 @@ namespace MideLix.LD43.UI
 		public void ResetGame()
         {
 			GlobalManager.Instance.PlayClickSound();
-			GlobalManager.Instance.ChangeScene( 2, 10 );
+			GlobalManager.Instance.ChangeScene( Trigger.MAIN_GAME, 10 );
 		}
 
 		public void QuitToMenu()
         {
 			GlobalManager.Instance.PlayClickSound();
-			GlobalManager.Instance.ChangeScene( 1, 10 );
+			GlobalManager.Instance.ChangeScene( Trigger.MAIN_MENU, 10 );
 		}
 
 		public void ToggleMusic()
