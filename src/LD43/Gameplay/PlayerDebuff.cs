@@ -40,14 +40,14 @@ namespace MideLix.LD43.Gameplay
 
 		#region Debuff application
 
-		public void ApplySlowEffect(float speedSlowAmount, float time)
+		public void ApplySlowEffect(float speedSlowDivideBy, float time)
 		{
 			// The same effect cannot stack: a new one is ignored while the last is still active,
 			// or while the player is invincible.
 			if (!isSlowed && !isInvincible)
 			{
 				isSlowed = true;
-				StartCoroutine(Slow(speedSlowAmount, time));
+				StartCoroutine(Slow(speedSlowDivideBy, time));
 			}
 		}
 

@@ -189,9 +189,9 @@ namespace MideLix.LD43.Managers
 			return equippedSponsorships.Count;
 		}
 
-		public void AddTime(float at)
+		public void AddTime(float addedTime)
 		{
-			timeAvailable += at;
+			timeAvailable += addedTime;
 		}
 
 		public void StartGame()

@@ -58,11 +58,11 @@ namespace MideLix.LD43.Obstacles
         public bool CheckBuilding()
         {
             // Probes a circle of radius 0.4 around the pivot.
-            bool checkf = Physics2D.OverlapCircle(transform.position, 0.4f, layerCheck);
+            bool isOverBuilding = Physics2D.OverlapCircle(transform.position, 0.4f, layerCheck);
 
             if (waitFirstLandingHack)
             {
-                if (checkf)
+                if (isOverBuilding)
                 {
                     waitFirstLandingHack = false;
                 }
@@ -70,7 +70,7 @@ namespace MideLix.LD43.Obstacles
                 return true; 
             }
 
-            return checkf;
+            return isOverBuilding;
         }
     }
 }

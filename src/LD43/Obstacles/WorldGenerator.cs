@@ -45,7 +45,7 @@ namespace MideLix.LD43.Obstacles
             Transform spawn = Instantiate(worldParts[rand], transform).transform;
 
             // Each part needs a SpriteRenderer whose size gives its width.
-            var spanSp = spawn.GetComponent<SpriteRenderer>();
+            var spawnSp = spawn.GetComponent<SpriteRenderer>();
 
             float trigger = 0;
 
@@ -58,7 +58,7 @@ namespace MideLix.LD43.Obstacles
                 var lastSp = lastPart.GetComponent<SpriteRenderer>();
                 // For example, a last part at x 10, 8 wide, with a gap of 3 and a new part 6 wide
                 // gives 10 + 4 + 3 + 3 = 20.
-                trigger = lastPart.localPosition.x + (lastSp.size.x / 2) + randSpace + (spanSp.size.x / 2);
+                trigger = lastPart.localPosition.x + (lastSp.size.x / 2) + randSpace + (spawnSp.size.x / 2);
                 // This is the left edge of the previous part; with the numbers above, 10 - 4 = 6.
                 nextPieceTrigger = lastPart.transform.localPosition.x - lastPart.GetComponent<SpriteRenderer>().size.x / 2;
             }

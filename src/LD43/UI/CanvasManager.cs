@@ -19,8 +19,8 @@ namespace MideLix.LD43.UI{
         [SerializeField]
         private GameObject replayButton;
 
-        public void UpdateTimeLeft(float elapsedTime){
-            TimeSpan value = TimeSpan.FromSeconds(elapsedTime);
+        public void UpdateTimeLeft(float secondsLeft){
+            TimeSpan value = TimeSpan.FromSeconds(secondsLeft);
             // 75.5 seconds shows as 01:15.500. mm is only the minutes part, so the hours of an
             // hour or more are dropped.
             timeLeft.text = value.ToString(@"mm\:ss\.fff");

@@ -179,8 +179,8 @@ namespace MideLix.LD43.UI{
                 explanation.text = s.explanation;
             }
             else{
-                string isAre = roundsNeeded == 1? "round" : "rounds";//Grammar fix
-                explanation.text = "Play " + roundsNeeded + " more " + isAre + " to attract this sponsor!";
+                string roundWord = roundsNeeded == 1? "round" : "rounds";//Grammar fix
+                explanation.text = "Play " + roundsNeeded + " more " + roundWord + " to attract this sponsor!";
             }
         }
 
