@@ -75,8 +75,7 @@ namespace MideLix.LD43.Gameplay
 			movement.speed = movement.speed / speedSlowDivideBy;
 
 			// Wait for time
-			var waitSeconds = new WaitForSeconds(time);
-			yield return waitSeconds;
+			yield return new WaitForSeconds(time);
 
 			// Recover normal speed
 			if (!isStunned)
@@ -95,8 +94,7 @@ namespace MideLix.LD43.Gameplay
 			movement.jumpingForce = 0;
 
 			// Wait for time
-			var waitSeconds = new WaitForSeconds(time);
-			yield return waitSeconds;
+			yield return new WaitForSeconds(time);
 
 			// Recover normal speed
 			movement.speed = movement.speedMax;
@@ -112,8 +110,7 @@ namespace MideLix.LD43.Gameplay
 			movement.GetComponent<Rigidbody2D>().velocity = new Vector2(randomVelX, randomVelY);
 
 			// Wait for time
-			var waitSeconds = new WaitForSeconds(time);
-			yield return waitSeconds;
+			yield return new WaitForSeconds(time);
 
 			isPossessed = false;
 		}

@@ -4,7 +4,6 @@ using Rewired;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using MideLix.LD43.Managers;
 
 namespace MideLix.LD43.Managers
 {

@@ -91,8 +91,7 @@ namespace MideLix.LD43.Obstacles
                 // The velocity has a magnitude equal to speed. For example, with the player 3
                 // right and 4 up and a speed of 2, the velocity is (1.2, 1.6).
                 Vector2 dir = ((Vector2)player.transform.position - (Vector2)transform.position).normalized;
-                Vector2 vel = dir * speed;
-                rb2d.velocity = vel;
+                rb2d.velocity = dir * speed;
                 if( animator )
                     animator.SetBool("IsMoving", true);
 

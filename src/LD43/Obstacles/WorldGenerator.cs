@@ -60,10 +60,10 @@ namespace MideLix.LD43.Obstacles
                 // gives 10 + 4 + 3 + 3 = 20.
                 trigger = lastPart.localPosition.x + (lastSp.size.x / 2) + randSpace + (spawnSp.size.x / 2);
                 // This is the left edge of the previous part; with the numbers above, 10 - 4 = 6.
-                nextPieceTrigger = lastPart.transform.localPosition.x - lastPart.GetComponent<SpriteRenderer>().size.x / 2;
+                nextPieceTrigger = lastPart.localPosition.x - lastSp.size.x / 2;
             }
 
-            spawn.transform.localPosition = new Vector2(trigger, 0);
+            spawn.localPosition = new Vector2(trigger, 0);
             lastPart = spawn;
 
             // Keeps at most four parts by removing the oldest child.

@@ -3,7 +3,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using MideLix.LD43.Managers;
-using JetBrains;
 using JetBrains.Annotations;
 
 namespace MideLix.LD43.UI{

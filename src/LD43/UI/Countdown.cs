@@ -1,4 +1,3 @@
-using JetBrains;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Events;
